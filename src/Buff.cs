@@ -83,7 +83,7 @@ public class BaseBuff
 
 
 /// <summary>
-/// Raises the spin cap by AccVelocityFactor only while the entity is in the Normal state and faster
+/// Raises the spin cap by AccVelocityFactor only while the entity is in the Moving state and faster
 /// than AccVelocityThreshold. A threshold of 5 compares sqrMagnitude with 25, which avoids a square
 /// root.
 /// </summary>
@@ -99,8 +99,8 @@ public class DownSpeedUpBuff : BaseBuff
     {
         base.Update();
 
-        // Any state other than Normal restores the base cap on every frame.
-        if (mEnt.State != BaseEntity.EState.Normal)
+        // Any state other than Moving restores the base cap on every frame.
+        if (mEnt.State != EState.Moving)
         {
             mEnt.Rigid.maxAngularVelocity = mEnt.DataPref.MaxAngular;
             return; 

@@ -91,7 +91,7 @@ public class RevivalEvent : BBaseEvent
 		base.Update();
 		
 		// Leaving the level mid-revival ends the event before the level or player is touched.
-		if(GameManager.Instance.mState == GameManager.EGameState.None
+		if(GameManager.Instance.mState == GameManager.EGameState.ManinMenu
 			|| GameManager.Instance.CurLevel == null)
 		{
 			mIsDone = true; //exit immediately to make sure no crash
