@@ -128,12 +128,11 @@ public class NGScoreBoard : MonoBehaviour
     }
     public void OnNext()
     {
-        // The next level is one past the current; at 16 the clamp reloads level 16 while the index
-        // still grows.
+        // The next level is one past the current; at 16 the clamp reloads level 16.
         int lv = GameManager.GUIMgr.MenuUI.GUISelectedLevel.CurSelectLevelIndex + 1 + 1;
         lv = Mathf.Clamp(lv, 1, 16);
-        // The index is raised so the score board and menu show the new level next time.
-        GameManager.GUIMgr.MenuUI.GUISelectedLevel.CurSelectLevelIndex++;
+        // The index follows the loaded level so the score board and menu show it next time.
+        GameManager.GUIMgr.MenuUI.GUISelectedLevel.CurSelectLevelIndex = lv - 1;
 
         string lName = string.Empty;
         if (lv <= 12)
