@@ -96,9 +96,7 @@ public class GameTools
     {
         if (!fileAccess) return false;
 
-        // Unlike Load and FileExists, the name is used as given, without the persistentDataPath
-        // prefix.
-        string file = fileName;
+        string file = Application.persistentDataPath + "/" + fileName;
 
         // Passing null bytes deletes the file and reports success.
         if (bytes == null)

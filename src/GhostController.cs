@@ -11,6 +11,7 @@ public class GhostController : MonoBehaviour {
 	void Update () {
         Vector3 curPos = transform.position;
         Vector3 dir = curPos - mLastPos;
+        mLastPos = curPos;
         // A still object is left as it is, which also avoids normalizing a zero vector.
         if (dir == Vector3.zero)
         {
