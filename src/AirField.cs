@@ -60,7 +60,13 @@ public class AirField : MonoBehaviour {
 	void Update () {
         // Sampled in Update and used in FixedUpdate, so the force follows the latest frame's
         // check.
-        mIsPlayerInside = IsPlayerInside(mPlayer);
+        bool inside = IsPlayerInside(mPlayer);
+        if (inside && !mIsPlayerInside) {
+            OnPlayerEnter(mPlayer);
+        } else if (!inside && mIsPlayerInside) {
+            OnPlayerExist(mPlayer);
+        }
+        mIsPlayerInside = inside;
 	}
 
     private void FixedUpdate() {
