@@ -230,6 +230,29 @@ namespace Tests
             Assert.Equal(best, P.LevelRecords[0]);
         }
 
+        // Going back to the menu while a revival runs ends it at once.
+        [Fact]
+        public void Revival_EndsWhenTheMenuIsChosen()
+        {
+            Launch();
+            Run("tap Play", "wait 5.2", "hold up 1.5", "hold left 1");
+            var events = (System.Collections.Generic.List<BBaseEvent>)typeof(EventManager).GetField("mEventList",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameManager.EventMgr);
+            while (!events.Exists(e => e is RevivalEvent))
+            {
+                Host.Frame();
+            }
+            Run("tap Pause", "tap ConfigMenu", "tap OK");
+            while (GameManager.Instance.mState != GameManager.EGameState.ManinMenu)
+            {
+                Host.Frame();
+            }
+            Host.Frame();
+            Assert.DoesNotContain(events, e => e is RevivalEvent);
+            Run("wait 3");
+            Assert.NotNull(Example.Game.FindButton("Play"));
+        }
+
         [Fact]
         public void Billing_ConsumeNotOwned_AndReopenedStoreAddsOnce()
         {
