@@ -117,7 +117,7 @@ public class NGHpMgr : MonoBehaviour {
 		GameManager.Instance.Pause();
 		GameManager.GUIMgr.GUIDlg.Activate(StringTable.GetString ("info_buyfullhp"),
 			                                   DoBuyHp,DoCancel,
-			                                   NGDialogue.EType.Normal, 6, 
+			                                   NGDialogue.EType.Normal, 12, 
 			                                   false, true, false);
 	}
 	

@@ -368,6 +368,7 @@ namespace Tests
             PD.GemsCount = gems;
             Run("tap HpBar");
             Assert.Equal(StringTable.GetString("info_buyfullhp"), Text("DialogueText"));
+            Assert.Equal("x12", Text("GemCost"));
             Assert.Equal(0f, Time.timeScale);
             Run("tap OK", "wait 0.5");
             if (gems >= 12)
