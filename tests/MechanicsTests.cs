@@ -24,14 +24,6 @@ namespace Tests
             }
         }
 
-        // Launch, play the selected level until the ball is under control.
-        void EnterLevel()
-        {
-            Launch();
-            Run("tap Play", "wait 5");
-            Assert.Equal(GameManager.EGameState.Game, GameManager.Instance.mState);
-        }
-
         // A level object as a scene holds it: under the level's DynamicObjs, box collider and
         // renderer, the mechanic's component wired while inactive, then activated.
         T Place<T>(string name, float x, float y, float z, Vector3 size, bool trigger = false, Action<T> wire = null, string tag = null) where T : Component
@@ -95,7 +87,7 @@ namespace Tests
         [Fact]
         public void Job23_AcceleratorBoostsAlongForward()
         {
-            EnterLevel();
+            StartLevel();
             Place<Accelerator>("Accelerator", 0, 0.5f, 1.5f, new Vector3(4, 2, 1), true, a => a.transform.rotation = Quaternion.Euler(0, 90, 0));
             Roll(5, 0.3f);
             Assert.True(Ball.Rigid.velocity.x > 30, "boost along +x: " + Ball.Rigid.velocity);
@@ -105,7 +97,7 @@ namespace Tests
         [Fact]
         public void Job24_DashPlaneLaunchesUpWithDust()
         {
-            EnterLevel();
+            StartLevel();
             Place<DashPlane>("DashPlane", 0, 0.1f, 1.5f, new Vector3(4, 0.2f, 1), true, d => d.Magnitude = 12);
             Roll(5, 0.3f);
             Assert.True(Ball.Rigid.velocity.y > 5, "launched up: " + Ball.Rigid.velocity);
@@ -117,7 +109,7 @@ namespace Tests
         [Fact]
         public void Job25_AirFieldPushesUpWeakerOffCentre()
         {
-            EnterLevel();
+            StartLevel();
             AirField field = Place<AirField>("AirField", 0, 0.5f, 0, new Vector3(6, 6, 6), true, f => { f.Magnitude = 30; f.Attenuation = 1; });
             Run("wait 0.5");
             Assert.True(Ball.transform.position.y > 1.5f, "pushed up at the centre: " + Ball.transform.position);
@@ -131,7 +123,7 @@ namespace Tests
         [Fact]
         public void Job26_BouncyCloudLaunchesUntilLanding()
         {
-            EnterLevel();
+            StartLevel();
             Place<BouncyCloud>("BouncyCloud", 0, 0.25f, 4.5f, new Vector3(4, 0.5f, 1), false, c => c.Magnitude = 10);
             // The ball drops onto the cloud from the air.
             Ball.transform.position = new Vector3(0, 2, 1);
@@ -149,7 +141,7 @@ namespace Tests
         [Fact]
         public void Job27_BumperBouncesBackAndFlashes()
         {
-            EnterLevel();
+            StartLevel();
             Bumper bumper = Place<Bumper>("Bumper", 0, 0.5f, 2, new Vector3(4, 1, 1));
             Roll(6, 0.3f);
             Assert.Contains("sound: s_bump", Log);
@@ -160,7 +152,7 @@ namespace Tests
         [Fact]
         public void Job28_BreakableBreaksUnderFireBallBuffAndReturnsOnRevert()
         {
-            EnterLevel();
+            StartLevel();
             Breakable wall = Place<Breakable>("Breakable", 0, 0.5f, 2, new Vector3(4, 1, 1), tag: "Breakable");
             Revertable(wall);
             Ball.AddBuff(new FireBallBuff(Ball, 5, 2));
@@ -175,7 +167,7 @@ namespace Tests
         [Fact]
         public void Job29_BridgeTiltsWhenActivatedAndBackOnRevert()
         {
-            EnterLevel();
+            StartLevel();
             Bridge bridge = Place<Bridge>("Bridge", 0, 0.5f, 4, new Vector3(4, 0.2f, 4));
             Revertable(bridge);
             Run("wait 0.2");
@@ -203,7 +195,7 @@ namespace Tests
         [InlineData(Cannon.EType.T2)]
         public void Job30_CannonFiresBallsThatHurt(Cannon.EType type)
         {
-            EnterLevel();
+            StartLevel();
             ObjectPool pool = GameManager.Instance.ObjectsPool;
             bool t1 = type == Cannon.EType.T1;
             pool.transform.Find("ball1").GetComponent<CannonBall>().Type = t1 ? CannonBall.EType.Straight : CannonBall.EType.Follow;
@@ -243,7 +235,7 @@ namespace Tests
         [Fact]
         public void Job31_ChainTriggerLightsTheNextWithClimbingNotes()
         {
-            EnterLevel();
+            StartLevel();
             ChainTrigger far = Place<ChainTrigger>("Chain2", 10, 0.5f, 0, new Vector3(1, 1, 1), false, c => c.Type = 1);
             ChainTrigger back = Place<ChainTrigger>("Chain3", 0, 0.5f, -2, new Vector3(4, 1, 1), false, c => c.Type = 1);
             // The first unit: its collider turns into a hidden trigger, a second one stays solid.
@@ -268,7 +260,7 @@ namespace Tests
         [Fact]
         public void Job32_DissolveObjCyclesAndLetsTheBallThrough()
         {
-            EnterLevel();
+            StartLevel();
             DissolveObj floor = Place<DissolveObj>("Dissolve", 0, -0.5f, 60, new Vector3(4, 1, 4), false, d =>
             {
                 d.OtherColliders = new Collider[0];
@@ -293,7 +285,7 @@ namespace Tests
         [Fact]
         public void Job33_FallingGroundShakesFallsAndComesBack()
         {
-            EnterLevel();
+            StartLevel();
             FallingGround ground = Place<FallingGround>("FallingGround", 0, 0.5f, 2, new Vector3(4, 1, 1));
             Revertable(ground);
             Run("wait 0.5");
@@ -312,7 +304,7 @@ namespace Tests
         [Fact]
         public void Job34_FireBallTriggerDropsAFireBallThatBreaks()
         {
-            EnterLevel();
+            StartLevel();
             Breakable target = Place<Breakable>("Breakable", 0, 3, 2, new Vector3(1, 1, 1), tag: "Breakable");
             Place<FireBallTrigger>("FireBallTrigger", 0, 0.5f, 2, new Vector3(4, 1, 1));
             Roll(6, 0.3f);
@@ -328,7 +320,7 @@ namespace Tests
         [Fact]
         public void Job35_FlashBridgeFadesInAndHidesOnRevert()
         {
-            EnterLevel();
+            StartLevel();
             FlashBridge bridge = Place<FlashBridge>("FlashBridge", 0, 0.5f, 4, Vector3.one, true, b =>
             {
                 b.Obj = new GameObject("BridgeObj");
@@ -357,7 +349,7 @@ namespace Tests
         [Fact]
         public void Job36_FlashObjFadesOutPassableAndBack()
         {
-            EnterLevel();
+            StartLevel();
             FlashObj wall = Place<FlashObj>("FlashObj", 0, 0.5f, 2, new Vector3(4, 1, 1), false, f => { f.NormalTime = 0.5f; f.FlashTime = 0.5f; });
             Run("wait 1.9");
             Assert.False(wall.Collide.isTrigger);
@@ -378,7 +370,7 @@ namespace Tests
         [Fact]
         public void Job37_MovingPartsFollowTheirCurves()
         {
-            EnterLevel();
+            StartLevel();
             BBTweenPosition lift = Place<BBTweenPosition>("Lift", 0, 0.5f, 5, Vector3.one, false, t => { t.Offset = new Vector3(0, 2, 0); t.AutoActivate = true; });
             BBTweenRotation door = Place<BBTweenRotation>("Door", 2, 0.5f, 5, Vector3.one, false, t => t.GoalAngle = 90);
             ActRotatorExample rotator = Place<ActRotatorExample>("Rotator", -2, 0.5f, 5, Vector3.one);
@@ -403,7 +395,7 @@ namespace Tests
         [Fact]
         public void Job38_EnemyWaitsThenChasesAndBouncesOff()
         {
-            EnterLevel();
+            StartLevel();
             EnemyController enemy = Place<EnemyController>("Enemy", 0, 0.5f, 8, Vector3.zero, false, e => { e.Radius = 6; e.gameObject.AddComponent<EnemyEntity>(); }, null, 0.5f);
             Run("wait 1");
             Assert.Equal(new Vector3(0, 0.5f, 8), enemy.transform.position);
@@ -417,7 +409,7 @@ namespace Tests
         [Fact]
         public void Job39_CheckPointLightsAndReturnRevertsTheLevel()
         {
-            EnterLevel();
+            StartLevel();
             CheckPoint point = GameManager.Instance.CurLevel.CheckPoints[1];
             RevertableObj crate = Place<RevertableObj>("Crate", 0, 0.5f, 17, Vector3.zero, false, null, null, 0.5f);
             GameManager.Instance.CurLevel.RevertableObjs = new[] { crate };
@@ -437,7 +429,7 @@ namespace Tests
         [Fact]
         public void Job40_BuffsSetTheSpinCap()
         {
-            EnterLevel();
+            StartLevel();
             float cap = Ball.DataPref.MaxAngular;
             // DownSpeedUp: a fast ball may spin faster while Moving, not while bouncing off a cloud.
             Place<BouncyCloud>("BouncyCloud", 0, 0.25f, 10, new Vector3(6, 0.5f, 10), false, c => c.Magnitude = 10);

@@ -15,33 +15,9 @@ namespace Tests
         static PlayerData PD { get { return GameManager.Instance.PData; } }
         static GUIManager Gui { get { return GameManager.GUIMgr; } }
 
-        static bool Shown(string name)
-        {
-            return Game.Find(name) != null;
-        }
-
-        static string Text(string name)
-        {
-            return Game.Find(name).GetComponent<UILabel>().text;
-        }
-
-        static int LitHp()
-        {
-            NGHpMgr hp = Gui.GUIHpMgr;
-            return new NGHp[] { hp.Hp1, hp.Hp2, hp.Hp3, hp.Hp4 }.Count(h => h.Front.gameObject.activeInHierarchy && h.Front.alpha > 0.5f);
-        }
-
         static void AssertNear(float expected, float actual, float tolerance = 0.2f)
         {
             Assert.True(Math.Abs(expected - actual) <= tolerance, "expected " + expected + " got " + actual);
-        }
-
-        // Launch, Play, and wait out the fade, the load and 3-2-1-Go.
-        void StartLevel()
-        {
-            Launch();
-            Run("tap Play", "wait 5.2");
-            Assert.Equal(GameManager.EGameState.Game, Gm.mState);
         }
 
         [Fact]

@@ -14,13 +14,6 @@ namespace Tests
     {
         PlayerEntity Ball { get { return GameManager.Instance.Player; } }
 
-        void EnterLevel()
-        {
-            Launch();
-            Run("tap Play", "wait 5");
-            Assert.Equal(GameManager.EGameState.Game, GameManager.Instance.mState);
-        }
-
         // A widget placed on the UI takes its layout (position, scale, label width) from the aspect.
         [Theory]
         [InlineData(960, 640, 1)]
@@ -77,7 +70,7 @@ namespace Tests
         [InlineData(false)]
         public void Job43_CheatFreezesAndPauses(bool gems)
         {
-            EnterLevel();
+            StartLevel();
             Ball.Rigid.velocity = new Vector3(0, 0, 3);
             if (gems)
             {
@@ -103,7 +96,7 @@ namespace Tests
         [Fact]
         public void Job44_OtherVersionsClassesWork()
         {
-            EnterLevel();
+            StartLevel();
             // CatVisual keeps its offset from the ball and plays the walk at a rate set by the spin.
             GameObject cat = new GameObject("CatVisual");
             cat.transform.position = Ball.transform.position + Vector3.up;

@@ -64,40 +64,6 @@ namespace Tests
             Assert.Contains("gems 4321", Log);
         }
 
-        static string Text(string name)
-        {
-            GameObject go = Example.Game.Find(name);
-            Assert.True(go != null, name + " not shown");
-            return go.GetComponent<UILabel>().text;
-        }
-
-        static bool Shown(string name)
-        {
-            return Example.Game.Find(name) != null;
-        }
-
-        static int LitHp()
-        {
-            NGHpMgr hp = GameManager.GUIMgr.GUIHpMgr;
-            int lit = 0;
-            foreach (NGHp icon in new NGHp[] { hp.Hp1, hp.Hp2, hp.Hp3, hp.Hp4 })
-            {
-                lit += icon.Front.gameObject.activeInHierarchy && icon.Front.alpha > 0.5f ? 1 : 0;
-            }
-            return lit;
-        }
-
-        // Play the selected level, roll to the finish and wait for the score board.
-        void PlayToScoreBoard()
-        {
-            Run("tap Play", "wait 5.2", "hold up 4.5");
-            for (int i = 0; i < 40 && !Shown("ScoreBoard"); i++)
-            {
-                Run("wait 0.1");
-            }
-            Assert.True(Shown("ScoreBoard"));
-        }
-
         [Fact]
         public void StoreItems_OneGemShortBuysNothing()
         {
@@ -272,7 +238,7 @@ namespace Tests
         public void Heal_IsCappedAtThreeOrFourWithFullHp()
         {
             Launch();
-            Run("tap Play", "wait 5.2");
+            PlayLevel();
             GameManager.EventMgr.AddEvent(new HealEvent());
             Run("wait 0.1");
             GameManager.Instance.OnHeal();

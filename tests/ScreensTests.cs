@@ -14,18 +14,6 @@ namespace Tests
 
         static Vector3 Ball { get { return GM.Player.transform.position; } }
 
-        static GameObject Shown(string name)
-        {
-            return Example.Game.Find(name);
-        }
-
-        static string Text(string name)
-        {
-            GameObject go = Shown(name);
-            Assert.True(go != null, name + " not shown");
-            return go.GetComponent<UILabel>().text;
-        }
-
         int Count(string s)
         {
             return Regex.Matches(Log, Regex.Escape(s)).Count;
@@ -45,26 +33,6 @@ namespace Tests
             data.IsHpFull = data.IslevelUnlocked = data.IsADRemoved = false;
             Assert.True(data.Load());
             return data;
-        }
-
-        // Menu -> Play -> Level1 up to the end of 3-2-1-Go.
-        void StartLevel()
-        {
-            Launch();
-            Run("tap Play", "wait 5.1");
-            Assert.Equal(GameManager.EGameState.Game, GM.mState);
-        }
-
-        // Level1 rolled to the finish: the score board is up.
-        void FinishLevel()
-        {
-            StartLevel();
-            Run("hold up 4.5");
-            for (int i = 0; i < 40 && Shown("ScoreBoard") == null; i++)
-            {
-                Run("wait 0.1");
-            }
-            Assert.NotNull(Shown("ScoreBoard"));
         }
 
         // A trigger of the given kind put around the ball, as a level holds it.
@@ -102,7 +70,8 @@ namespace Tests
         [InlineData("Menu", null, 1)] // the menu selects the first level without a record
         public void Job13_ScoreBoard(string button, string level, int selected)
         {
-            FinishLevel();
+            Launch();
+            PlayToScoreBoard();
             Assert.True(0 == Count("ad: interstitial shown"), Log);
             Run("wait 1");
             Assert.Equal(1, Count("ad: interstitial shown"));
@@ -117,11 +86,11 @@ namespace Tests
             Assert.Matches("share to \"twi\" with image: [^:]+: " + Regex.Escape(msg), Log);
 
             Run("tap Leaderboard");
-            Assert.NotNull(Shown("LeaderboardPanel"));
+            Assert.True(Shown("LeaderboardPanel"));
 
             Run("tap " + button, "wait 3");
-            Assert.Null(Shown("ScoreBoard"));
-            Assert.Null(Shown("LeaderboardPanel"));
+            Assert.False(Shown("ScoreBoard"));
+            Assert.False(Shown("LeaderboardPanel"));
             Assert.Equal(selected, GM.mGUIMgr.MenuUI.GUISelectedLevel.CurSelectLevelIndex);
             if (level == null)
             {
@@ -138,7 +107,8 @@ namespace Tests
         [Fact]
         public void Job14_Leaderboard()
         {
-            FinishLevel();
+            Launch();
+            PlayToScoreBoard();
             float time = GM.GameTime;
             Assert.True(time >= 4);
             int score = Mathf.FloorToInt(time * 10) * 10 + 2;
@@ -146,23 +116,23 @@ namespace Tests
             Run("tap Leaderboard");
             Assert.Equal("You", Text("Row0Name"));
             Assert.Equal(GameTools.TimeToString(time), Text("Row0Time"));
-            Assert.Null(Shown("Row1"));
+            Assert.False(Shown("Row1"));
             Run("wait 0.2");
             GCScore best = GameCenterManager.GetLeaderBoard("Level1").GetScore(1, GCBoardTimeSpan.ALL_TIME, GCCollectionType.GLOBAL);
             Assert.Equal(score.ToString(), best.score);
             Assert.Equal("Player", Text("Row1Name"));
             Assert.Equal(score / 100 + "." + score / 10 % 10, Text("Row1Time"));
-            Assert.Equal("avatar2", Shown("Row1Cat").GetComponent<UISprite>().spriteName);
+            Assert.Equal("avatar2", Example.Game.Find("Row1Cat").GetComponent<UISprite>().spriteName);
 
             Run("tap Friends");
-            Assert.Null(Shown("Row1"));
+            Assert.False(Shown("Row1"));
             Run("wait 0.2");
-            Assert.Equal(Color.white, Shown("Friends").GetComponent<UISprite>().color);
-            Assert.Equal(Color.gray, Shown("Global").GetComponent<UISprite>().color);
+            Assert.Equal(Color.white, Example.Game.Find("Friends").GetComponent<UISprite>().color);
+            Assert.Equal(Color.gray, Example.Game.Find("Global").GetComponent<UISprite>().color);
             Assert.Equal("Player", Text("Row1Name"));
             Run("tap Global", "wait 0.2");
-            Assert.Equal(Color.white, Shown("Global").GetComponent<UISprite>().color);
-            Assert.Equal(Color.gray, Shown("Friends").GetComponent<UISprite>().color);
+            Assert.Equal(Color.white, Example.Game.Find("Global").GetComponent<UISprite>().color);
+            Assert.Equal(Color.gray, Example.Game.Find("Friends").GetComponent<UISprite>().color);
         }
 
         [Fact]
@@ -170,10 +140,10 @@ namespace Tests
         {
             Launch();
             Run("tap Store");
-            Assert.NotNull(Shown("GemsContainer"));
-            Assert.Null(Shown("Pack6"));
+            Assert.True(Shown("GemsContainer"));
+            Assert.False(Shown("Pack6"));
             Run("wait 0.2");
-            Assert.Null(Shown("StoreLoading"));
+            Assert.False(Shown("StoreLoading"));
             int[] packs = { 6, 12, 32, 132, 360 };
             foreach (int n in packs)
             {
@@ -181,10 +151,10 @@ namespace Tests
             }
 
             Run("tap gems6");
-            Assert.NotNull(Shown("Processing"));
+            Assert.True(Shown("Processing"));
             Run("wait 0.2");
             Assert.Contains("message: Product Purchase Failed", Log);
-            Assert.Null(Shown("Processing"));
+            Assert.False(Shown("Processing"));
             Assert.Equal(0, (int)GM.PData.GemsCount);
 
             AndroidInAppPurchaseManager.TestPaid = true;
@@ -195,7 +165,7 @@ namespace Tests
                 total += n;
                 Assert.Equal(total, (int)GM.PData.GemsCount);
             }
-            Assert.Null(Shown("Processing"));
+            Assert.False(Shown("Processing"));
             Assert.Equal(total.ToString(), Text("GemsCount"));
             Assert.Equal(total, (int)Reloaded().GemsCount);
         }
@@ -205,10 +175,10 @@ namespace Tests
         {
             Launch();
             Run("tap Cat1");
-            Assert.Null(Shown("Play"));
+            Assert.False(Shown("Play"));
             Run("tap BuyCat");
-            Assert.NotNull(Shown("ItemsContainer"));
-            Assert.Null(Shown("GemsContainer"));
+            Assert.True(Shown("ItemsContainer"));
+            Assert.False(Shown("GemsContainer"));
             string[] items = { "Cat1", "Cat3", "FullHp", "AllStages", "NoAds" };
             string[] buys = { "BuyCat1", "BuyCat3", "BuyFullHp", "BuyFullStage", "RemoveADs" };
             Run("tap BuyCat1");
@@ -219,9 +189,9 @@ namespace Tests
             GM.PData.GemsCount = 48;
             for (int i = 0; i < items.Length; i++)
             {
-                Assert.Null(Shown(items[i] + "Bought"));
+                Assert.False(Shown(items[i] + "Bought"));
                 Run("tap " + buys[i]);
-                Assert.NotNull(Shown(items[i] + "Bought"));
+                Assert.True(Shown(items[i] + "Bought"));
                 Assert.Null(Example.Game.FindButton(buys[i]));
             }
             Assert.Equal(0, (int)GM.PData.GemsCount);
@@ -233,7 +203,7 @@ namespace Tests
             Run("tap CloseStore", "tap Store", "tap ItemsTab");
             foreach (string item in items)
             {
-                Assert.NotNull(Shown(item + "Bought"));
+                Assert.True(Shown(item + "Bought"));
             }
         }
 
@@ -311,17 +281,17 @@ namespace Tests
         public void Job19_Emotion()
         {
             StartLevel();
-            Assert.Null(Shown("EmotionIcon"));
+            Assert.False(Shown("EmotionIcon"));
             // Rolling slowly over the side edge of the track is a thrill.
             Run("hold right 0.6", "wait 0.3");
-            GameObject icon = Shown("EmotionIcon");
+            GameObject icon = Example.Game.Find("EmotionIcon");
             Assert.NotNull(icon);
             Assert.StartsWith("thrill", icon.GetComponent<UISprite>().spriteName);
             Vector3 iconAt = GM.mGUIMgr.UICam.WorldToScreenPoint(icon.transform.position);
             Vector3 ballAt = GM.GameCamera.WorldToScreenPoint(Ball);
             Assert.True(Mathf.Abs(iconAt.x - ballAt.x) < 40 && iconAt.y > ballAt.y + 5, "icon " + iconAt + ", ball " + ballAt);
             Run("wait 0.8");
-            Assert.Null(Shown("EmotionIcon"));
+            Assert.False(Shown("EmotionIcon"));
         }
 
         [Fact]
