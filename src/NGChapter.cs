@@ -119,6 +119,7 @@ public class NGChapter : MonoBehaviour {
 			GameManager.Instance.PData.GemsCount = (int)GameManager.Instance.PData.GemsCount - 12;			
 			GameManager.Instance.PData.IslevelUnlocked = true;
 			GameManager.Instance.PData.Save();
+			GameManager.GUIMgr.RefreshGemCount();
 			
 	        GameManager.GUIMgr.MenuUI.GUILevelSelector.Activate();
 	        

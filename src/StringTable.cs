@@ -112,7 +112,7 @@ public class StringTable : MonoBehaviour {
 
             sb.Append(item.Id);
             sb.Append('|');
-            sb.Append(item.Text);
+            sb.Append(item.Text.Replace("\n", "<br>"));
             sb.Append('\n');
         }
 

@@ -121,6 +121,7 @@ namespace Tests
             Assert.Equal(StringTable.GetString("info_unlock_level"), Text("DialogueText"));
             Run("tap OK", "wait 0.5", "tap S3", "wait 0.3");
             Assert.Equal(3, (int)PD.GemsCount);
+            Assert.Equal("3", Text("GemsCount"));
             Assert.True(Shown("Slot0NoRecord"));
             Launch();
             Assert.True(PD.IslevelUnlocked);

@@ -57,7 +57,8 @@ namespace Tests
             byte[] bytes = GameTools.Load("strings.txt");
             Assert.NotNull(bytes);
             string text = Encoding.GetEncoding("gb2312").GetString(bytes);
-            Assert.Equal(string.Concat(table.StringItems.Select(i => i.Id + "|" + i.Text + "\n")), text);
+            Assert.Equal(string.Concat(table.StringItems.Select(i => i.Id + "|" + i.Text.Replace("\n", "<br>") + "\n")), text);
+            Assert.Contains("<br>", text);
             Assert.Equal(new byte[] { 0xC3, 0xA8 }, bytes.Skip(bytes.Length - 5).Take(2));
             Assert.True(GameTools.Save("strings.txt", null));
             Assert.False(GameTools.FileExists("strings.txt"));
