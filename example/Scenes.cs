@@ -554,10 +554,11 @@ public static class Scenes
         game.ConfigBtn = Button("Pause", t, game.OnConfig).GetComponent<UISprite>();
         Button("NextCheckPoint", t, game.OnNextCheckPoint);
 
-        g.GUIInputController_T_S = Pad("PadTraditionalSmall", t, false, 70);
-        g.GUIInputController_T_L = Pad("PadTraditionalLarge", t, false, 100);
-        g.GUIInputController_S_S = Pad("PadSimplifiedSmall", t, true, 70);
-        g.GUIInputController_S_L = Pad("PadSimplifiedLarge", t, true, 100);
+        // The pads sit beside the HUD, not in it: NGGameUI shows and hides the chosen one itself.
+        g.GUIInputController_T_S = Pad("PadTraditionalSmall", r, false, 70);
+        g.GUIInputController_T_L = Pad("PadTraditionalLarge", r, false, 100);
+        g.GUIInputController_S_S = Pad("PadSimplifiedSmall", r, true, 70);
+        g.GUIInputController_S_L = Pad("PadSimplifiedLarge", r, true, 100);
         g.GUIInputController = g.GUIInputController_T_L;
         Hidden(game.gameObject);
         return game;

@@ -35,8 +35,8 @@ public class AirField : MonoBehaviour {
         float sqrDistance = dest.sqrMagnitude;
         Vector3 force = transform.up * Magnitude;
         // Force falls off with distance from the centre relative to half the box height, for
-        // example halfway out with Attenuation 2 gives 0.25.
-        float factor = Mathf.Pow(1 - Mathf.Sqrt(sqrDistance) / (mBoxArea.size.y * 0.5f), Attenuation);
+        // example halfway out with Attenuation 2 gives 0.25, and is zero from half the height on.
+        float factor = Mathf.Pow(Mathf.Max(0, 1 - Mathf.Sqrt(sqrDistance) / (mBoxArea.size.y * 0.5f)), Attenuation);
         force *= factor;
         mPlayer.AddForce(EForce.Force, force, ForceMode.Force);
 

@@ -165,8 +165,8 @@ public class BBTweenRotation : MonoBehaviour
         else
         {
             // Times past 1 rely on the curve's postWrapMode; with PingPong, 1.25 evaluates like
-            // 0.75.
-            float curveEval = Curve.Evaluate(mElapsedTime);
+            // 0.75. A 180 turn runs the curve forward from its own start angle every cycle.
+            float curveEval = Curve.Evaluate(Mathf.Approximately(GoalAngle, 180) ? mElapsedTime - (mRunningCircles - 1) : mElapsedTime);
             float angle = mStartAngle + Mathf.Lerp(0, GoalAngle, curveEval);
             SetAngle(angle);          
         }

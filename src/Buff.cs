@@ -116,7 +116,10 @@ public class DownSpeedUpBuff : BaseBuff
         }
     }
 
-
+    public override void OnExit()
+    {
+        mEnt.Rigid.maxAngularVelocity = mEnt.DataPref.MaxAngular;
+    }
 }
 
 

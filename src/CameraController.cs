@@ -84,7 +84,8 @@ public class CameraController : MonoBehaviour {
             return;
         }
         // LerpAngle takes the short way round, so going from 350 to 10 turns 20 degrees, not 340.
-        Rotation = Mathf.LerpAngle(Rotation, GoalRotation, RotateSpeed * Time.deltaTime);
+        // The result is kept within 180 of the goal so the two compare directly.
+        Rotation = GoalRotation - Mathf.DeltaAngle(Mathf.LerpAngle(Rotation, GoalRotation, RotateSpeed * Time.deltaTime), GoalRotation);
         Target.transform.rotation = Quaternion.Euler(0, Rotation, 0);
     }
 

@@ -44,9 +44,9 @@ public class LoadLevelEvent : BBaseEvent
 			{
 				GameManager.Instance.PData.Save();
 				GameManager.Instance.AdMob.RequestInterstitial(false);
+				GameManager.GUIMgr.GameUI.ShowGameUI();
 			}
 			
-			GameManager.GUIMgr.GameUI.ShowGameUI();
 			GameManager.Instance.EffectCache.Reset();
 			
 			// Frees assets from the old scene while the screen is still covered.

@@ -23,7 +23,7 @@ public class NGEmotion : MonoBehaviour
     public void Activate(PlayerEntity player, string emotion, bool isLoop)
     {      
         // While the thrill animation is playing, calls to show another emotion are ignored.
-        if(gameObject.activeSelf && EmotionGUI.namePrefix == "thrill" ) return;
+        if(gameObject.activeSelf && EmotionGUI.namePrefix == "thrill" && EmotionGUI.isPlaying) return;
         
         gameObject.SetActive(true);
         EmotionGUI.namePrefix = emotion;

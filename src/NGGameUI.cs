@@ -45,6 +45,7 @@ public class NGGameUI : MonoBehaviour
     public void Deactivate()
     {
         gameObject.SetActive(false);
+        GameManager.GUIMgr.GUIInputController.gameObject.SetActive(false);
 
         HpMgr.Deactivate();
         TimeLimit.Deactivate();

@@ -115,17 +115,17 @@ public class NGMenuCat : MonoBehaviour {
     }
     private void ChangeAnimation()
     {
-        // Random.Range with ints excludes the upper bound, so the last entry of IdleAnims is never
+        // Random.Range with ints excludes the upper bound, so every entry of IdleAnims can be
         // picked.
-        string an = IdleAnims[UnityEngine.Random.Range(0, IdleAnims.Length - 1)];
+        string an = IdleAnims[UnityEngine.Random.Range(0, IdleAnims.Length)];
 
-        // Loops until a different animation is drawn; with fewer than three IdleAnims entries, or
-        // only the current one reachable, this never ends.
+        // Loops until a different animation is drawn; with a single IdleAnims entry equal to the
+        // current one, this never ends.
         while (true)
         {
             if (an == mCurAnim)
             {
-                an = IdleAnims[UnityEngine.Random.Range(0, IdleAnims.Length - 1)];
+                an = IdleAnims[UnityEngine.Random.Range(0, IdleAnims.Length)];
             }
             else
             {

@@ -51,6 +51,7 @@ public class GhostReplay {
         track.time = time;
         track.pos = pos;
         mTracks.Add(track);
+        mUsedTime = time;
     }
 
     public bool SaveToFile(string path, bool finished) {

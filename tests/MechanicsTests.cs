@@ -118,6 +118,11 @@ namespace Tests
             Run("key space", "wait 0.5");
             Assert.True(Ball.transform.position.y < 0.6f, "off centre stays down: " + Ball.transform.position);
             Assert.Equal(3f, Ball.Rigid.drag);
+            // Right above the box but farther from its centre than half its height: no push, no pull.
+            Ball.transform.position = new Vector3(2.7f, 5.5f, 0);
+            Ball.Rigid.velocity = Vector3.zero;
+            Run("wait 0.2");
+            Assert.True(Ball.Rigid.velocity.y > -2f, "falls as under gravity alone: " + Ball.Rigid.velocity);
         }
 
         [Fact]
@@ -373,13 +378,17 @@ namespace Tests
             StartLevel();
             BBTweenPosition lift = Place<BBTweenPosition>("Lift", 0, 0.5f, 5, Vector3.one, false, t => { t.Offset = new Vector3(0, 2, 0); t.AutoActivate = true; });
             BBTweenRotation door = Place<BBTweenRotation>("Door", 2, 0.5f, 5, Vector3.one, false, t => t.GoalAngle = 90);
+            BBTweenRotation flip = Place<BBTweenRotation>("Flip", 4, 0.5f, 5, Vector3.one, false, t => t.GoalAngle = 180);
             ActRotatorExample rotator = Place<ActRotatorExample>("Rotator", -2, 0.5f, 5, Vector3.one);
             AnimForce top = Place<AnimForce>("Top", 0, 0.5f, 8, Vector3.zero, false, f => f.AngularVelocity = new Vector3(0, 5, 0), null, 0.5f);
             Revertable(lift, door);
             Run("wait 0.5");
             Assert.Equal(1.5f, lift.transform.position.y, 2);
             Assert.Equal(45f, door.transform.eulerAngles.y, 1);
-            Run("wait 1");
+            // A half turn goes on from 180 in its second cycle.
+            Run("wait 0.75");
+            Assert.InRange(flip.transform.eulerAngles.y, 190f, 225f);
+            Run("wait 0.25");
             Assert.Equal(2.5f, lift.transform.position.y, 2);
             Assert.InRange(door.transform.eulerAngles.y, 40, 50);
             Run("key space", "wait 2.5");
@@ -461,6 +470,12 @@ namespace Tests
             Run("wait 0.5");
             Assert.Equal(cap / 2, Ball.Rigid.maxAngularVelocity);
             Ball.RemoveBuff(BaseBuff.EType.SlowDown);
+            Run("wait 0.016");
+            Assert.Equal(cap, Ball.Rigid.maxAngularVelocity);
+            // DownSpeedUp ending while the ball is fast and Moving puts the base cap back.
+            Roll(20, 0.1f);
+            Assert.Equal(cap * Ball.DataPref.AccVelocityFactor, Ball.Rigid.maxAngularVelocity, 3);
+            Ball.RemoveBuff(BaseBuff.EType.DownSpeedUp);
             Run("wait 0.016");
             Assert.Equal(cap, Ball.Rigid.maxAngularVelocity);
         }

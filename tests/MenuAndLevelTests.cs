@@ -1,6 +1,7 @@
 // Jobs 1-11 of shared/JOBS.md: launch and menu, cats, levels, a run to the finish, the ghost, hurt and
 // revive, stun, time limit, pause and settings, full HP, heal. Each runs from the player's start.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Example;
@@ -87,6 +88,15 @@ namespace Tests
             Assert.True(Math.Abs(cat.eulerAngles.y - 180) > 10, "turned " + cat.eulerAngles.y);
             Run("wait 12");
             AssertNear(180, cat.eulerAngles.y, 2);
+            // Idling for a few minutes plays every idle animation, the last listed too.
+            UnityEngine.Random.seed = 1;
+            var played = new HashSet<string>();
+            for (int i = 0; i < 240; i++)
+            {
+                Run("wait 1");
+                played.Add(cat.GetComponent<Animator>().CurrentState);
+            }
+            Assert.Contains("B_yawn", played);
         }
 
         [Fact]
@@ -165,6 +175,7 @@ namespace Tests
             Assert.False(Shown("NewRecord"));
             Assert.Equal(GameTools.TimeToString(time) + "s", Text("BestTime"));
             Assert.Equal(time, PD.LevelRecords[0]);
+            Assert.False(GameManager.ReplayMgr.SaveBestRecords());
             Launch();
             Assert.Equal(time, PD.LevelRecords[0]);
         }
@@ -330,6 +341,7 @@ namespace Tests
             Assert.Equal(StringTable.GetString("info_backtomenu"), Text("DialogueText"));
             Run("tap OK", "wait 2");
             Assert.Equal(GameManager.EGameState.ManinMenu, Gm.mState);
+            Assert.False(Shown("PadSimplifiedLarge"));
             Run("tap Config");
             Assert.True(Shown("ConfigPanel"));
             Launch();

@@ -292,6 +292,9 @@ namespace Tests
             Assert.True(Mathf.Abs(iconAt.x - ballAt.x) < 40 && iconAt.y > ballAt.y + 5, "icon " + iconAt + ", ball " + ballAt);
             Run("wait 0.8");
             Assert.False(Shown("EmotionIcon"));
+            // Once the thrill has played out, another emotion is taken.
+            icon.transform.parent.GetComponent<NGEmotion>().Activate(GM.Player, "star", true);
+            Assert.Equal("star", icon.GetComponent<UISpriteAnimation>().namePrefix);
         }
 
         [Fact]
@@ -354,6 +357,11 @@ namespace Tests
             TriggerAtBall<CameraChange>().IsRevert = true;
             Run("wait 3");
             Near(Ball + new Vector3(0, 4, -6), GM.GameCamera.transform.position);
+
+            // A goal across 0/360 is reached the short way, and the turn then ends.
+            TriggerAtBall<CameraChange>().TargetAngle = 350;
+            Run("wait 3");
+            Assert.False(CameraController.Instance.IsRotating());
         }
 
         [Theory]

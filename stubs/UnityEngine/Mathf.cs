@@ -50,7 +50,7 @@ namespace UnityEngine
         public static float PingPong(float t, float length) { return length - Math.Abs(Repeat(t, length * 2f) - length); }
 
         // Shortest signed difference from current to target, in degrees (-180..180].
-        static float DeltaAngle(float current, float target)
+        public static float DeltaAngle(float current, float target)
         {
             float d = Repeat(target - current, 360f);
             return d > 180f ? d - 360f : d;
