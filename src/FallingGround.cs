@@ -64,7 +64,7 @@ public class FallingGround : MonoBehaviour {
 	
 	void OnRevert()
 	{
-		// Reactivates but leaves the position where it fell.
+		// Sent by RevertableObj.Revert, which has already put the position and rotation back.
 		gameObject.SetActive( true );
 		mIsTriggered = false;
 		mElapsedTime = 0.0f;

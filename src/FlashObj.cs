@@ -54,7 +54,7 @@ public class FlashObj : MonoBehaviour {
 	public Material Mat {
 		get {
 			if (mMat == null)
-				mMat = GetComponent<MeshRenderer>().sharedMaterial;
+				mMat = GetComponent<MeshRenderer>().material;
 			return mMat;
 		}
 	}

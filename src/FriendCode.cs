@@ -26,9 +26,8 @@ public class FriendCode : MonoBehaviour
         // Unity's global Random for every later caller too.
         Random.seed = seed;
         Debug.Log("Initializing for my friend code, the seed is: " + Random.seed);
-        // The int overload of Random.Range excludes its upper bound, so indices run 0 to 9998 and
-        // the last entry is never picked.
-        return Codes[Random.Range(0, 9999)];
+        // The int overload of Random.Range excludes its upper bound, so indices run 0 to 9999.
+        return Codes[Random.Range(0, 10000)];
     }
 
     public string GetRandomCode()
@@ -37,9 +36,8 @@ public class FriendCode : MonoBehaviour
         string str = string.Empty;
         for(int i = 0; i < 6; i++)
         {
-            // The upper bound is exclusive, so the last character of Chars is never drawn; with
-            // the default set, '9' never appears.
-            char c = Chars[Random.Range(0, Chars.Length - 1)];
+            // The upper bound is exclusive, so every character of Chars can be drawn.
+            char c = Chars[Random.Range(0, Chars.Length)];
             str += c;
         }
 

@@ -137,10 +137,9 @@ public class LevelManager : MonoBehaviour
             //每次在圆周上找24个方向
             for (angle = 0; angle < 360; angle += 15)
             {
-                Quaternion quat = Quaternion.EulerAngles(0, angle, 0);
-                // The rotation is applied on top of the previous direction, so the angles add up
-                // from one step to the next rather than each being measured from forward.
-                dir = quat * dir;
+                Quaternion quat = Quaternion.Euler(0, angle, 0);
+                // Each direction is measured from forward.
+                dir = quat * new Vector3(0, 0, 1);
                 dir.Normalize();
 
                 //尝试的位置

@@ -34,7 +34,7 @@ public class NGGo : MonoBehaviour
         Number.gameObject.SetActive(false);
         mStep = EStep.Wait;
 
-        // mElapsedTime is not reset here; Deactivate runs after the Go step resets it to zero.
+        mElapsedTime = 0f;
         flag1 = flag2 = flag3 = false;
     }
 

@@ -66,18 +66,18 @@ public class NGLeaderboard : MonoBehaviour
         gameObject.SetActive(true);
 
         float time = GameManager.Instance.GameTime;
+        int selected = GameManager.GUIMgr.MenuUI.GUISelectedLevel.CurSelectLevelIndex+1;
+        // Leaderboard ids are one-based; the selected index is zero-based.
+        mLeaderboardId = "Level" + selected;
         // Runs under 4 seconds are not reported.
         if (time < 4.0f)
         {
         }
         else
         {
-            int selected = GameManager.GUIMgr.MenuUI.GUISelectedLevel.CurSelectLevelIndex+1;
             // 12.37 seconds gives 123, then 1230 plus the cat id, e.g. 1232.
             int scoreToReport = Mathf.FloorToInt(time*10);
             scoreToReport = scoreToReport * 10 + GameManager.Instance.PData.LevelCatId;
-            // Leaderboard ids are one-based; the selected index is zero-based.
-            mLeaderboardId = "Level" + selected;
             GameCenterManager.reportScore(scoreToReport, mLeaderboardId);
         }
         

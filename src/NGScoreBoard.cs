@@ -159,8 +159,8 @@ public class NGScoreBoard : MonoBehaviour
     {
         int sIndex = GameManager.GUIMgr.MenuUI.GUISelectedLevel.CurSelectLevelIndex + 1;
 
-        // The Facebook message says "Level" even for training levels, which use numbers 13 to 16.
-        string msg = "I scored " + GameTools.TimeToString(GameManager.Instance.GameTime) + "s in Level " + sIndex
+        // Training levels, numbers 13 to 16, are named as the score board names them.
+        string msg = "I scored " + GameTools.TimeToString(GameManager.Instance.GameTime) + "s in " + (sIndex <= 12 ? "Level " + sIndex : "Training " + (sIndex - 12))
                      + "! Try to beat that! \n<Rolling Kitty>\nhttps://play.google.com/store/apps/details?id=YOUR_PACKAGE_NAME";
         BBSocialManager.Instance.ShareFB(msg, true);
     }
@@ -169,7 +169,7 @@ public class NGScoreBoard : MonoBehaviour
     {
         int sIndex = GameManager.GUIMgr.MenuUI.GUISelectedLevel.CurSelectLevelIndex + 1;
 
-        string msg = "I scored " + GameTools.TimeToString(GameManager.Instance.GameTime) + "s in Level " + sIndex
+        string msg = "I scored " + GameTools.TimeToString(GameManager.Instance.GameTime) + "s in " + (sIndex <= 12 ? "Level " + sIndex : "Training " + (sIndex - 12))
                      + "! Try to beat that! <Rolling Kitty>";
         BBSocialManager.Instance.ShareTwitter(msg, true);
     }

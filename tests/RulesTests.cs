@@ -97,7 +97,7 @@ namespace Tests
             Launch();
             string[] codes = GameManager.Instance.FCode.Codes;
             Assert.Equal(10000, new System.Collections.Generic.HashSet<string>(codes).Count);
-            Assert.All(codes, c => Assert.Matches("^[A-Z0-8]{6}$", c));
+            Assert.All(codes, c => Assert.Matches("^[A-Z0-9]{6}$", c));
             Assert.NotEqual(theirs, P.Fcode);
             Run("tap FreeGems", "tap FriendCode", "type " + theirs, "tap Submit");
             Assert.Equal(StringTable.GetString("info_valid_gems"), Text("DialogueText"));
