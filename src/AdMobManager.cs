@@ -32,6 +32,10 @@ public class AdMobManager : MonoBehaviour
         
         Debug.Log("request AD...");       
         mAutoShow = autoShow;
+        if (mInterstitial != null)
+        {
+            mInterstitial.Destroy();
+        }
         mInterstitial = new InterstitialAd(adUnitId);
 
         // Called when an ad request has successfully loaded.

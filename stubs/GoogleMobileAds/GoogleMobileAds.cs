@@ -48,6 +48,7 @@ namespace GoogleMobileAds.Api
 #pragma warning restore 67
 
         private bool mLoaded;
+        private bool mDestroyed;
 
         public InterstitialAd(string adUnitId)
         {
@@ -57,7 +58,7 @@ namespace GoogleMobileAds.Api
         {
             Host.NextFrame(() =>
             {
-                mLoaded = true;
+                mLoaded = !mDestroyed;
                 Raise(AdLoaded);
             });
         }
@@ -84,9 +85,16 @@ namespace GoogleMobileAds.Api
             });
         }
 
+        /// <summary>Releases the ad: it no longer shows or raises events.</summary>
+        public void Destroy()
+        {
+            mLoaded = false;
+            mDestroyed = true;
+        }
+
         private void Raise(EventHandler<EventArgs> handler)
         {
-            if (handler != null)
+            if (handler != null && !mDestroyed)
             {
                 handler(this, EventArgs.Empty);
             }
