@@ -16,7 +16,7 @@ public class AirField : MonoBehaviour {
         player.Rigid.drag = 3;
     }
 
-    private void OnPlayerExist(PlayerEntity player) {
+    private void OnPlayerExit(PlayerEntity player) {
         player.State = EState.Moving;
         player.Rigid.drag = 0;
     }
@@ -64,7 +64,7 @@ public class AirField : MonoBehaviour {
         if (inside && !mIsPlayerInside) {
             OnPlayerEnter(mPlayer);
         } else if (!inside && mIsPlayerInside) {
-            OnPlayerExist(mPlayer);
+            OnPlayerExit(mPlayer);
         }
         mIsPlayerInside = inside;
 	}

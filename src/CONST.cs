@@ -9,7 +9,7 @@ public static class CONST
 	public const string RATE_URL_NEW = "itms-apps://itunes.apple.com/app/idAPP_ID_PLACEHOLDER";
 	public const string RATE_URL_OLD = "itms-apps://itunes.apple.com/WebObjects/MZStore.woa/wa/viewContentsUserReviews?type=Purple+Software&id=idAPP_ID_PLACEHOLDER";
 	public const string FB_URL = "https://www.facebook.com/examplegamepage";
-	public const string YOURUBE_URL = "http://youtu.be/VIDEO_ID_PLACEHOLDER";
+	public const string YOUTUBE_URL = "http://youtu.be/VIDEO_ID_PLACEHOLDER";
 	public const string WEIBO_URL = "http://weibo.com/examplestudiopage";
 
 	public const float INPUT_THRESHOLD = 0.2f;

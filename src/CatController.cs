@@ -250,14 +250,14 @@ public class CatController : MonoBehaviour
             if(stillRoll >= 0)
             {
                 //continue to roll
-                float agm = 0.6f;
+                float rollFactor = 0.6f;
                 // Falling (1) tumbles the cat at half the ball's turn rate, stun (0) at 0.6.
                 if(stillRoll == 1)
                 {
-                    agm = 0.5f;
+                    rollFactor = 0.5f;
                 }
                 Quaternion curRot = Entity.transform.rotation;
-                mEntityRolledAngle += Quaternion.Angle(mLastRollRot, curRot)*agm;
+                mEntityRolledAngle += Quaternion.Angle(mLastRollRot, curRot)*rollFactor;
                 mLastRollRot = curRot;
                 
                 //calculate cat's angle

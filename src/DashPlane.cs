@@ -13,7 +13,7 @@ public class DashPlane : MonoBehaviour {
 		// Launches along the pad's up axis, so pad orientation sets the dash direction.
 		player.AddForce( EForce.Force, transform.up*Magnitude, ForceMode.VelocityChange );
 
-		DustEvent event_ = new DustEvent( player );
-		GameManager.EventMgr.AddEvent( event_ );
+		DustEvent e = new DustEvent( player );
+		GameManager.EventMgr.AddEvent( e );
 	}
 }

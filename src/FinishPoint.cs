@@ -23,8 +23,8 @@ public class FinishPoint : MonoBehaviour {
 			return;
 
 		// Fires on every player entry; nothing here prevents repeats.
-		FinishEvent event_ = new FinishEvent( this );
-		GameManager.EventMgr.AddEvent( event_ );
+		FinishEvent e = new FinishEvent( this );
+		GameManager.EventMgr.AddEvent( e );
 
 		Effect.StopSmoothly( 1.0f );
 	}

@@ -6,21 +6,21 @@ public class FireBallTrigger : MonoBehaviour
 	public float Height = 14.0f;
 	public string FireBall = "fireball";
 	
-	protected bool IsActivated = false;
+	protected bool mIsActivated = false;
 	protected float mElapsedTime = 0.0f;
 	protected bool mReleased = false;
 	
 	public void OnActivate()
 	{
 		// Activation only resets state; falling is started by player contact.
-		IsActivated = false;
+		mIsActivated = false;
 		mElapsedTime = 0.0f;
 		mReleased = false;
 	}
 	
 	public void OnRevert()
 	{
-		IsActivated = false;
+		mIsActivated = false;
 		mElapsedTime = 0.0f;
 		mReleased = false;
 	}
@@ -35,7 +35,7 @@ public class FireBallTrigger : MonoBehaviour
 	
 	void Update()
 	{
-		if( !IsActivated )
+		if( !mIsActivated )
 			return;
 		
 		mElapsedTime += Time.deltaTime;
@@ -44,7 +44,7 @@ public class FireBallTrigger : MonoBehaviour
 		if( mElapsedTime>Delay )
 		{
 			ReleaseFireBall();
-			IsActivated = false;
+			mIsActivated = false;
 		}
 	}
 	
@@ -52,7 +52,7 @@ public class FireBallTrigger : MonoBehaviour
 	{
 		if( !GameTools.CheckPlayerCollision( collision ) )
 			return;
-		IsActivated = true;
+		mIsActivated = true;
 	}
 	
 }

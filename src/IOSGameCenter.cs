@@ -22,7 +22,7 @@ public class IOSGameCenter : MonoBehaviour
         // component wakes again in another scene.
         if (!IsInited)
         {
-            GameCenterManager.dispatcher.addEventListener("game_center_leader_board_score_loaded", OnLeaderBoarScoreLoaded);
+            GameCenterManager.dispatcher.addEventListener("game_center_leader_board_score_loaded", OnLeaderBoardScoreLoaded);
             GameCenterManager.dispatcher.addEventListener("game_center_player_authenticated", OnAuth);
             GameCenterManager.dispatcher.addEventListener("game_center_player_authentification_failed", OnAuthFailed);
             GameCenterManager.init();//initializes game center manager
@@ -31,7 +31,7 @@ public class IOSGameCenter : MonoBehaviour
         }
     }
 
-    private void OnLeaderBoarScoreLoaded(CEvent e)
+    private void OnLeaderBoardScoreLoaded(CEvent e)
     {
     }
 

@@ -9,7 +9,7 @@ public class NGChapter : MonoBehaviour {
 	public NGChapterLevel ID3;
 	
 	protected NGChapterLevel mLastSelection;
-	public NGChapterLevel LasetSelection{get{return mLastSelection;}}
+	public NGChapterLevel LastSelection{get{return mLastSelection;}}
 	
 	public void Deactivate(){
 		gameObject.SetActive(false);
@@ -87,9 +87,9 @@ public class NGChapter : MonoBehaviour {
 		
 		int idStage = Owner.LastSelection.MyId;
 		// Four levels per stage, so stage 2, level 3 gives index 11.
-		int healthStage = idStage * 4 + ID;
+		int levelIndex = idStage * 4 + ID;
 		
-		Owner.SelectedLevel.CurSelectLevelIndex = healthStage;
+		Owner.SelectedLevel.CurSelectLevelIndex = levelIndex;
 		Owner.SelectedLevel.Refresh();
 			
 		// Tapping the current selection only closes the panel; highlights stay as they are.

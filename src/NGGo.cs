@@ -22,9 +22,9 @@ public class NGGo : MonoBehaviour
     /// <summary>
     /// One flag per number so each count sound plays once, not every frame of that second.
     /// </summary>
-    protected bool flag1 = false;
-    protected bool flag2 = false;
-    protected bool flag3 = false;
+    protected bool mCount3Played = false;
+    protected bool mCount2Played = false;
+    protected bool mCount1Played = false;
 
     public void Activate()
     {
@@ -35,7 +35,7 @@ public class NGGo : MonoBehaviour
         mStep = EStep.Wait;
 
         mElapsedTime = 0f;
-        flag1 = flag2 = flag3 = false;
+        mCount3Played = mCount2Played = mCount1Played = false;
     }
 
     public void Deactivate()
@@ -84,27 +84,27 @@ public class NGGo : MonoBehaviour
         if (mElapsedTime < 1.0f)
         {
             Number.text = "3";
-            if (!flag1)
+            if (!mCount3Played)
             {
                 AudioController.Play("s_count");
-                flag1 = true;
+                mCount3Played = true;
             }
         }
         else if(mElapsedTime >= 1.0f && mElapsedTime < 2.0f)
         {
             Number.text = "2";
-            if (!flag2)
+            if (!mCount2Played)
             {
                 AudioController.Play("s_count");
-                flag2 = true;
+                mCount2Played = true;
             }
         }
         else if(mElapsedTime >= 2.0f && mElapsedTime < 3.0f)
         {
-            if (!flag3)
+            if (!mCount1Played)
             {
                 AudioController.Play("s_count");
-                flag3 = true;
+                mCount1Played = true;
             }
             Number.text = "1";
         }

@@ -46,7 +46,7 @@ public class NGLeaderboard : MonoBehaviour
         GameCenterManager.dispatcher.addEventListener("game_center_leader_board_score_list_loaded", OnScoreListLoaded);
     }
 
-    public void ActivateGlobeList()
+    public void ActivateGlobalList()
     {
         Reset();
         GameCenterManager.loadScore(mLeaderboardId, 1, 5, GCBoardTimeSpan.ALL_TIME, GCCollectionType.GLOBAL);
@@ -160,7 +160,7 @@ public class NGLeaderboard : MonoBehaviour
     {
         TweenColor.Begin(GlobalBtn.gameObject, 0.1f, Color.white);
         TweenColor.Begin(FriendBtn.gameObject, 0.1f, Color.gray);
-        ActivateGlobeList();
+        ActivateGlobalList();
     }
 
     public void OnClickFriendBtn()

@@ -132,18 +132,18 @@ public class NGStorePanel : MonoBehaviour {
 
         if (result.isSuccess)
         {
-            SA_Singleton<AndroidInAppPurchaseManager>.instance.addEventListener("on_retrieve_produc_finished", new DataEventHandlerFunction(OnRetriveProductsFinised));
+            SA_Singleton<AndroidInAppPurchaseManager>.instance.addEventListener("on_retrieve_produc_finished", new DataEventHandlerFunction(OnRetrieveProductsFinished));
             SA_Singleton<AndroidInAppPurchaseManager>.instance.retrieveProducDetails();
         }
 
         Debug.Log("Connection Responce: " + result.response.ToString() + " " + result.message);
     }
 
-    protected void OnRetriveProductsFinised(CEvent e)
+    protected void OnRetrieveProductsFinished(CEvent e)
     {
         BillingResult result = e.data as BillingResult;
 
-        SA_Singleton<AndroidInAppPurchaseManager>.instance.removeEventListener("on_retrieve_produc_finished", new DataEventHandlerFunction(OnRetriveProductsFinised));
+        SA_Singleton<AndroidInAppPurchaseManager>.instance.removeEventListener("on_retrieve_produc_finished", new DataEventHandlerFunction(OnRetrieveProductsFinished));
 
         if (result.isSuccess)
         {
