@@ -184,8 +184,7 @@ public class BaseEntity : MonoBehaviour {
         Vector3 p = transform.position + Vector3.up * 0.8f;
         Vector3 res = MyCamera.WorldToScreenPoint(p);
         res.z = 0;
-        Vector3 offset = Vector3.zero;
-        return res + offset;
+        return res;
     }
 
     public Vector3 GetScreenPosCenter()
@@ -193,7 +192,6 @@ public class BaseEntity : MonoBehaviour {
         Vector3 p = transform.position;
         Vector3 res = MyCamera.WorldToScreenPoint(p);
         res.z = 0;
-        Vector3 offset = Vector3.zero;
-        return res + offset;
+        return res;
     }
 }

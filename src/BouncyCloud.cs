@@ -19,7 +19,6 @@ public class BouncyCloud : MonoBehaviour {
         player.State = EState.Bouncing;
         player.Rigid.drag = player.DataPref.InAirDrag;
         player.Rigid.angularDrag = player.DataPref.SlowdownDrag;
-        Vector3 power = Vector3.up;
         Vector3 kick = Vector3.up;
         // VelocityChange ignores mass, so the upward speed gain is always Magnitude.
         player.AddForce(EForce.Force, kick * Magnitude, ForceMode.VelocityChange);

@@ -98,8 +98,6 @@ public class CameraController : MonoBehaviour {
 
         Vector3 p = Target.transform.position;
 
-        Vector3 direction = transform.position - p; // towards me
-        direction.y = p.y;
         transform.LookAt(p);
     }
 

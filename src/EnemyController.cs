@@ -40,7 +40,6 @@ public class EnemyController : MonoBehaviour {
 
     void UpdateCircleTrack()
     {
-        PlayerEntity player = GameManager.Instance.Player;
         Vector3 dir = transform.position - Center.transform.position;
         dir.y = 0;
         // Torque about the tangent rolls the ball along the radius; the second term grows with

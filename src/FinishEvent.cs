@@ -40,7 +40,6 @@ public class FinishEvent : BBaseEvent
 	{
 		PlayerEntity player = GameManager.Instance.Player;
 
-		Vector3 playerDirection = (mTarget.transform.position + Vector3.up*0.5f) - player.transform.position;
 		mElapsedTime += Time.deltaTime;
 		if(mElapsedTime > 0.2f)
 		{

@@ -29,7 +29,7 @@ public class FireBallTrigger : MonoBehaviour
 	{
 		if( mReleased )
 			return;
-		FireBall fire = GameManager.Instance.InstantiateFireBall( FireBall, transform.position+Vector3.up*Height );
+		GameManager.Instance.InstantiateFireBall( FireBall, transform.position+Vector3.up*Height );
 		mReleased = true;
 	}
 	

@@ -188,7 +188,7 @@ public class GameManager : MonoBehaviour {
         AudioController.PlayMusic("BGM");
 
         //防作弊
-        SpeedHackDetector.StartDetection((OnSpeedHackDetected));
+        SpeedHackDetector.StartDetection(OnSpeedHackDetected);
 
         // The play count is raised on every launch; interstitial ads are requested from the second
         // launch onward.
@@ -442,7 +442,7 @@ public class GameManager : MonoBehaviour {
     //reset按钮被按下
     public void OnReset()
     {
-        Vector3 pos = CurLevel.OnResetBtn();
+        CurLevel.OnResetBtn();
         Player.Rigid.Sleep();
     }
 

@@ -25,8 +25,6 @@ public class IphoneConfig : MonoBehaviour
         // The aspect ratio is width over height, e.g. 1136 / 640 = 1.775 selects Iphone5, and
         // anything unmatched falls back to Iphone4.
         float ran = Screen.width * 1.0f / (Screen.height * 1.0f);
-        // i5Ran2 is not checked, so a 1.5 ratio reaches Iphone4 through the default branch.
-        float i5Ran2 = 1.5f;
         float i5Ran3 = 1.775f;
         // 16:9 is matched as 1.7777778, and 4:3 as 1.3333334 for IPad.
         float i5Ran4 = 1.7777778f;

@@ -143,7 +143,7 @@ public class LevelManager : MonoBehaviour
                 dir.Normalize();
 
                 //尝试的位置
-                Vector3 testPos = player.transform.position + dir * (float)i * Random.Range(1.4f, 3.0f);
+                Vector3 testPos = player.transform.position + dir * i * Random.Range(1.4f, 3.0f);
 
                 //检查地形是否有效
                 Vector3 gPos = Vector3.zero;
@@ -216,8 +216,6 @@ public class LevelManager : MonoBehaviour
             }
             RevertableObjs[i].Revert();
         }
-
-        Vector3 gPos = Vector3.zero;
 
         return mLastCheckPoint.ReturnToMe();
     }

@@ -29,9 +29,6 @@ public class NGEmotion : MonoBehaviour
         EmotionGUI.namePrefix = emotion;
         EmotionGUI.loop = isLoop;
         EmotionGUI.Reset();
- 
-        Vector3 scale = transform.localScale;
-        transform.localScale = scale;
     }
     
     public void DeActivate()
@@ -89,7 +86,7 @@ public class NGEmotion : MonoBehaviour
         else
         {
             if(EmotionGUI.gameObject.activeSelf)
-                EmotionGUI.transform.position = UICam.ScreenToWorldPoint(player.GetScreenPosTop()); ;
+                EmotionGUI.transform.position = UICam.ScreenToWorldPoint(player.GetScreenPosTop());
             // A thrill animation that has started plays to its end even after the player stops
             // thrilling; other emotions are hidden at once.
             if(EmotionGUI.namePrefix == "thrill")

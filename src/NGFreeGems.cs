@@ -99,7 +99,7 @@ public class NGFreeGems : MonoBehaviour
 	
 		// The page opens on every tap. The gem is granted only the first time, because UseFreeFB
 		// is saved as true together with it.
-		Application.OpenURL ("https://www.facebook.com/examplegamepage");
+		Application.OpenURL (CONST.FB_URL);
 	
 		if (GameManager.Instance.PData.UseFreeFB)
 		{

@@ -34,8 +34,6 @@ public class NGRecordComp : MonoBehaviour {
 
             Effect.gameObject.SetActive(false);
 
-            int sIndex = GameManager.GUIMgr.MenuUI.GUISelectedLevel.CurSelectLevelIndex;
-
             // The label shows the best replay's time, not the current run's.
             float bestTime = GameManager.ReplayMgr.BestReplay.UsedTime;
 

@@ -110,7 +110,7 @@ public class PlayerData : MonoBehaviour {
         using (BinaryWriter bw = new BinaryWriter(fs)) {
             // Field order here is the file format; Load reads the same fields in the same order,
             // so any change must be made in both methods.
-            bw.Write(100);
+            bw.Write(CONST.VERSION);
             bw.Write(LevelCatId);
             for (int i = 0; i < 16; ++i) {
                 bw.Write(LevelRecords[i]);

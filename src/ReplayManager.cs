@@ -67,7 +67,7 @@ public class GhostReplay {
         using (BinaryWriter bw = new BinaryWriter(fs)) {
             // File layout: a version int, the finished flag, cat id, total time, track count, then
             // time and x, y, z for each track.
-            bw.Write(100);
+            bw.Write(CONST.VERSION);
             bw.Write(finished);
             bw.Write(GameManager.Instance.PData.LevelCatId);
             bw.Write(GameManager.Instance.GameTime);

@@ -46,9 +46,7 @@ public class StringTable : MonoBehaviour {
     /// <summary>
     /// Always English here, so ApplyCustomToLabel always returns before changing the font.
     /// </summary>
-    public static ELanguage CurLanguage { get { ELanguage lang = ELanguage.English;
-
-            return lang; } }
+    public static ELanguage CurLanguage { get { return ELanguage.English; } }
 
 	// Use this for initialization
 	void Awake () {
