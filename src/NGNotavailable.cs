@@ -1,8 +1,6 @@
 using UnityEngine;
 
 public class NGNotavailable : MonoBehaviour {
-    public NGNotavailable() {
-    }
     /// <summary>
     /// Button handlers open the store page outside the game.
     /// </summary>
