@@ -210,13 +210,13 @@ public class CatController : MonoBehaviour
             && !mIsRolling)
 		{
 			mCurGoalDirection = force;
-            lerpRate = 14.0f*Time.deltaTime;
+            lerpRate = CONST.TURN_SPEED_CONTROLLED*Time.deltaTime;
 		}
 		else
 		{
             mCurGoalDirection = Vector3.Cross(Entity.Rigid.angularVelocity, Vector3.up);
 
-            lerpRate = 6.0f*Time.deltaTime;
+            lerpRate = CONST.TURN_SPEED_NORMAL*Time.deltaTime;
 		}
 		
 		// A still ball gives a zero cross product, and LookRotation needs a non-zero vector, so

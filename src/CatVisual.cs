@@ -152,7 +152,7 @@ public class CatVisual : MonoBehaviour
 	private bool CheckUpdateIdle()
 	{
 		// Spin below 2 rad/s counts as idle; the idle clip starts only after more than 2 seconds.
-		if(Owner.Rigid.angularVelocity.sqrMagnitude < 4.0f)
+		if(Owner.Rigid.angularVelocity.sqrMagnitude < CONST.IDLE_ANG_THRESHOLD * CONST.IDLE_ANG_THRESHOLD)
 		{
 			mIsIdle = true;
 		}
@@ -165,7 +165,7 @@ public class CatVisual : MonoBehaviour
 		if(mIsIdle)
 		{
 			mIdleTime += Time.deltaTime;
-			if(mIdleTime > 2.0f)
+			if(mIdleTime > CONST.IDLE_CHECK_TIME)
 			{
 				//*** play idle pose
 				if(!AnimController.IsInTransition(0))

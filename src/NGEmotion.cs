@@ -54,7 +54,7 @@ public class NGEmotion : MonoBehaviour
         
         // A new thrill waits at least 0.6 s after the last one and only starts once the icon is
         // hidden.
-        if(!EmotionGUI.gameObject.activeSelf && thrillAlterTime > 0.6f)
+        if(!EmotionGUI.gameObject.activeSelf && thrillAlterTime > CONST.THRILL_EMOTION_INTERVAL)
         {
             EmotionGUI.gameObject.SetActive(true);
             EmotionGUI.namePrefix = "thrill";

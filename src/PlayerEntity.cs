@@ -99,7 +99,7 @@ public class PlayerEntity : BaseEntity {
         }
 
         // eliminate the low speed moving
-        if (Rigid.velocity.sqrMagnitude < 1 || Rigid.velocity.sqrMagnitude > 25)
+        if (Rigid.velocity.sqrMagnitude < CONST.THRILL_CHECK_VEL_MIN * CONST.THRILL_CHECK_VEL_MIN || Rigid.velocity.sqrMagnitude > CONST.THRILL_CHECK_VEL_MAX * CONST.THRILL_CHECK_VEL_MAX)
         {
             return false;
         }
@@ -108,24 +108,24 @@ public class PlayerEntity : BaseEntity {
         // Only layer 13 counts as ground for the probes.
         LayerMask mask = 1 << 13;
 
-        Vector3 forwardStep = Rigid.velocity.normalized * 1.0f;
+        Vector3 forwardStep = Rigid.velocity.normalized * CONST.THRILL_CHECK_DIST;
         Vector3 lforwardStep = Vector3.Cross(Rigid.velocity, Vector3.up);
         Vector3 from = transform.position + forwardStep;
         // A direction is open when nothing on layer 13 is within 2 units ahead and no ground lies
         // within 14 units below a point 1 unit that way; any open side among ahead, left and right
         // makes it thrilling.
-        if (!Physics.Raycast(transform.position, Rigid.velocity.normalized, out rh, 2, mask) && !Physics.Raycast(from, Vector3.down, out rh, 14, mask))
+        if (!Physics.Raycast(transform.position, Rigid.velocity.normalized, out rh, 2, mask) && !Physics.Raycast(from, Vector3.down, out rh, CONST.THRILL_CHECK_HEIGHT, mask))
         {
             return true;
         }
         
-        from = transform.position + lforwardStep.normalized * 1.0f;
-        if (!Physics.Raycast(transform.position, lforwardStep.normalized, out rh, 2, mask) && !Physics.Raycast(from, Vector3.down, out rh, 14, mask))
+        from = transform.position + lforwardStep.normalized * CONST.THRILL_CHECK_DIST;
+        if (!Physics.Raycast(transform.position, lforwardStep.normalized, out rh, 2, mask) && !Physics.Raycast(from, Vector3.down, out rh, CONST.THRILL_CHECK_HEIGHT, mask))
         {
             return true;
         }
-        from = transform.position - lforwardStep.normalized * 1.0f;
-        if (!Physics.Raycast(transform.position, -lforwardStep.normalized, out rh, 2, mask) && !Physics.Raycast(from, Vector3.down, out rh, 14, mask))
+        from = transform.position - lforwardStep.normalized * CONST.THRILL_CHECK_DIST;
+        if (!Physics.Raycast(transform.position, -lforwardStep.normalized, out rh, 2, mask) && !Physics.Raycast(from, Vector3.down, out rh, CONST.THRILL_CHECK_HEIGHT, mask))
         {
             return true;
         }
@@ -172,7 +172,7 @@ public class PlayerEntity : BaseEntity {
         {
             mElapsedTime += Time.deltaTime;
             // give another chance for door speed maneuever
-            if (mElapsedTime > 1.1f)
+            if (mElapsedTime > CONST.DEAD_DECIDE_TIME)
             {
                 HurtEvent he = new HurtEvent();
                 GameManager.EventMgr.AddEvent(he);
@@ -252,7 +252,7 @@ public class PlayerEntity : BaseEntity {
             float sqlen = collisionInfo.relativeVelocity.sqrMagnitude;
             // Stun objects hurt only when hit faster than 40 m/s relative; the bound is compared
             // squared as 1600.
-            if (sqlen > 40 * 40) // dash
+            if (sqlen > CONST.STUN_VEL_THRESHOLD * CONST.STUN_VEL_THRESHOLD) // dash
             {
                 DoStun(collisionInfo.contacts[0].point);
             }
